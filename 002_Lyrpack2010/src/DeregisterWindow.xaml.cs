@@ -86,7 +86,7 @@ namespace Lyrpack2010
         /// True when registered locally and the online check does not deny it; isMercy marks a pass
         /// given only because the online result was unavailable.
         /// </summary>
-        private bool RunRegistrationCheck(out bool isMercy)
+        internal static bool RunRegistrationCheck(out bool isMercy)
         {
             isMercy = false;
 

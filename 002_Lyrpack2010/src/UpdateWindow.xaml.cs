@@ -52,7 +52,7 @@ namespace Lyrpack2010
             // The updater is looked for in the startup folder, under this exact file name.
             string fileName = Path.Combine(SharedStrings.StartupFolder, "Lyrpack2010.UpdateInitiator.exe");
             
-            if (!SharedMethods.TryRunProcess(fileName, true, ref result))
+            if (!SharedMethods.TryRunProcess(fileName, true, out result))
             {
                 this.DescriptionView.LyricsText.Text = "Updater failed to run." + Environment.NewLine;
 

@@ -125,7 +125,7 @@ namespace Lyrpack2010.Architecture.LyricsLocating
 				}
 				else
 				{
-					Dispatcher.Invoke(LyricsSearchStarted);
+					Dispatcher.Invoke((Delegate)LyricsSearchStarted);
 				}
 			}
 
