@@ -103,7 +103,7 @@ namespace Lyrpack2010.Architecture.PlayerWatching
 				}
 				else
 				{
-					Dispatcher.BeginInvoke(PlayerMediaChanged, watcher, item);
+					Dispatcher.BeginInvoke(DispatcherPriority.Normal, PlayerMediaChanged, watcher, item);
 				}
 			}
 		}
