@@ -12,13 +12,14 @@ set -eu
 player=$1
 folder="$USERPROFILE/AppData/Local/Lyrpack"
 
-if [ "${2:-}" = stop ]; then
-  pkill -x "$player" || true
-  exit 0
-fi
-
 mkdir -p "$folder/players"
 [ -e "$USERPROFILE\\AppData\\Local\\Lyrpack\\" ] || ln -s "$folder" "$USERPROFILE\\AppData\\Local\\Lyrpack\\"
+
+if [ "${2:-}" = stop ]; then
+  pkill -x "$player" || true
+  for _ in 1 2 3 4 5 6 7 8 9 10; do pgrep -x "$player" > /dev/null || break; sleep 0.2; done
+  exit 0
+fi
 
 # Written whole and then moved into place, so a watcher never reads a half-written file.
 case "$player" in

@@ -3,15 +3,17 @@
 
 namespace Lyrpack2010.Tests
 {
+    using System;
     using System.Threading;
     using System.Windows.Threading;
 
     /// <summary>
-    /// A Dispatcher running on its own thread, as the program's UI thread runs one.
+    /// One Dispatcher running on its own thread, as the program's UI thread runs one (Mono runs
+    /// only one Dispatcher at a time).
     /// </summary>
     internal static class Dispatchers
     {
-        public static Dispatcher StartOnOwnThread()
+        private static readonly Lazy<Dispatcher> Shared = new Lazy<Dispatcher>(() =>
         {
             Dispatcher dispatcher = null;
             var ready = new ManualResetEventSlim();
@@ -25,6 +27,11 @@ namespace Lyrpack2010.Tests
             thread.Start();
             ready.Wait();
             return dispatcher;
+        });
+
+        public static Dispatcher UiThread
+        {
+            get { return Shared.Value; }
         }
     }
 }

@@ -72,8 +72,6 @@ namespace Lyrpack2010.Architecture.PlugIn
 					disposable.Dispose();
 				}
 			}
-
-			propPlugIns.Clear();
 		}
 
 		private static List<Type> FindPlugInTypes(Assembly assembly)
