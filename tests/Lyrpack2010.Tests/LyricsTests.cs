@@ -4,12 +4,10 @@ namespace Lyrpack2010.Tests
     using System.Collections.Generic;
     using System.IO;
     using System.Linq;
-    using System.Net;
     using System.Threading;
     using Lyrpack2010.Architecture.LyricsLocating;
     using Lyrpack2010.Architecture.LyricsLocating.BuiltInLyricsLocator;
     using Lyrpack2010.Architecture.PlayerWatching;
-    using Lyrpack2010.StandIns;
     using Xunit;
 
     public class LyricsTests
@@ -29,7 +27,7 @@ namespace Lyrpack2010.Tests
         }
 
         [Fact]
-        public void SavedLyricsAreFoundLocallyBySearchAndWebProvidersAreSkippedOffline()
+        public void SavedLyricsAreFoundLocallyBySearch()
         {
             MediaItem song = SavedSong();
             var events = new List<string>();

@@ -37,7 +37,7 @@ namespace Lyrpack2010.Tests
 
         private static void Player(params string[] args)
         {
-            using (Process script = Process.Start("bash", "player.sh " + string.Join(" ", args.Select(arg => "\"" + arg + "\""))))
+            using (Process script = Process.Start("bash", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "player.sh") + "\" " + string.Join(" ", args.Select(arg => "\"" + arg + "\""))))
             {
                 script.WaitForExit();
             }

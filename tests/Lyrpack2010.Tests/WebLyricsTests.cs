@@ -4,6 +4,8 @@ namespace Lyrpack2010.Tests
     using System.IO;
     using System.Linq;
     using System.Net;
+    using System.Threading;
+    using Lyrpack2010.Architecture;
     using Lyrpack2010.Architecture.LyricsLocating;
     using Lyrpack2010.Architecture.PlayerWatching;
     using Lyrpack2010.LyricsLocator;
@@ -64,10 +66,7 @@ namespace Lyrpack2010.Tests
         public void FindLyricsCutsTheLyricsOutOfTheSongsPage(LyricsLocatorBase site, string address, string page)
         {
             Assert.Empty(site.FindLyrics(Song));
-
-            string file = Path.Combine(this.pages, address);
-            Directory.CreateDirectory(Path.GetDirectoryName(file));
-            File.WriteAllText(file, page);
+            this.WritePage(address, page);
 
             LyricsItem found = site.FindLyrics(Song).Single();
             Assert.Equal(site.Provider, found.Provider);
@@ -75,6 +74,35 @@ namespace Lyrpack2010.Tests
             Assert.True(found.HasValidLyrics);
             Assert.Empty(site.FindLyrics(new MediaItem { Author = Song.Author }));
             Assert.Empty(site.FindLyrics(new MediaItem { Title = Song.Title }));
+        }
+
+        [Fact]
+        public void SearchSkipsTheSitesWithoutInternet()
+        {
+            foreach (object[] site in Sites())
+            {
+                this.WritePage((string)site[1], (string)site[2]);
+            }
+
+            Assert.Single(new AZLyricsLocator().FindLyrics(Song));
+            Assert.False(SharedMethods.HasInternetConnection());
+
+            var complete = new ManualResetEventSlim();
+            using (var locator = new LyricsLocator())
+            {
+                locator.LyricsSearchComplete += all => complete.Set();
+                locator.StartLocating(Song);
+
+                Assert.True(complete.Wait(10000));
+                Assert.Empty(locator.LyricsCache);
+            }
+        }
+
+        private void WritePage(string address, string page)
+        {
+            string file = Path.Combine(this.pages, address);
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, page);
         }
     }
 }

@@ -16,6 +16,7 @@ namespace Lyrpack2010.Architecture.PlayerWatching
 		private readonly object propReportLock = new object();
 		private readonly ProbingThread propProbingThread;
 		private MediaItem propLastReported;
+		private MediaItem propLastProbed;
 
 		public PlayerWatcher()
 			: this(null)
@@ -73,8 +74,22 @@ namespace Lyrpack2010.Architecture.PlayerWatching
 		}
 
 
+		/// <summary>
+		/// A probe reports only a change it saw itself, so that a probe which read the player just
+		/// before a change cannot bring back the song that a watcher's own event has replaced.
+		/// </summary>
 		private void OnProbeComplete(KeyValuePair<PlayerWatcherBase, PlayerItem> probe)
 		{
+			lock (propReportLock)
+			{
+				if (IsSameSong(propLastProbed, probe.Value.CurrentItem))
+				{
+					return;
+				}
+
+				propLastProbed = probe.Value.CurrentItem;
+			}
+
 			OnMediaChanged(probe.Key, probe.Value);
 		}
 
@@ -87,7 +102,7 @@ namespace Lyrpack2010.Architecture.PlayerWatching
 
 			lock (propReportLock)
 			{
-				if (propLastReported != null && propLastReported.Author == item.CurrentItem.Author && propLastReported.Title == item.CurrentItem.Title)
+				if (IsSameSong(propLastReported, item.CurrentItem))
 				{
 					return;
 				}
@@ -106,6 +121,12 @@ namespace Lyrpack2010.Architecture.PlayerWatching
 					Dispatcher.BeginInvoke(DispatcherPriority.Normal, PlayerMediaChanged, watcher, item);
 				}
 			}
+		}
+
+
+		private static bool IsSameSong(MediaItem a, MediaItem b)
+		{
+			return a != null && b != null && a.Author == b.Author && a.Title == b.Title;
 		}
 
 
