@@ -17,6 +17,7 @@ namespace Lyrpack2010.Architecture.PlayerWatching
 		private readonly ProbingThread propProbingThread;
 		private MediaItem propLastReported;
 		private MediaItem propLastProbed;
+		private bool propIsWatching;
 
 		public PlayerWatcher()
 			: this(null)
@@ -45,6 +46,8 @@ namespace Lyrpack2010.Architecture.PlayerWatching
 
 		public void StartWatching()
 		{
+			propIsWatching = true;
+
 			foreach (PlayerWatcherBase watcher in this)
 			{
 				watcher.MediaChanged += OnMediaChanged;
@@ -54,8 +57,16 @@ namespace Lyrpack2010.Architecture.PlayerWatching
 			propProbingThread.StartPolling();
 		}
 
+		/// <summary>
+		/// After this no report is raised, not even by a probe that was already running.
+		/// </summary>
 		public void StopWatching()
 		{
+			lock (propReportLock)
+			{
+				propIsWatching = false;
+			}
+
 			propProbingThread.StopPolling();
 
 			foreach (PlayerWatcherBase watcher in this)
@@ -102,7 +113,7 @@ namespace Lyrpack2010.Architecture.PlayerWatching
 
 			lock (propReportLock)
 			{
-				if (IsSameSong(propLastReported, item.CurrentItem))
+				if (!propIsWatching || IsSameSong(propLastReported, item.CurrentItem))
 				{
 					return;
 				}
