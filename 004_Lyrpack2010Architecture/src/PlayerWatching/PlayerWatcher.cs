@@ -19,11 +19,6 @@ namespace Lyrpack2010.Architecture.PlayerWatching
 		private MediaItem propLastProbed;
 		private bool propIsWatching;
 
-		public PlayerWatcher()
-			: this(null)
-		{
-		}
-
 		public PlayerWatcher(Dispatcher dispatcher)
 			: base()
 		{
