@@ -44,9 +44,10 @@ namespace Lyrpack2010
 
         private void btnUserRegister_Click(object sender, RoutedEventArgs e)
         {
+            string email = this.tboxUserEmail.Text.Trim();
             Guid registrationId;
 
-            if (this.tboxUserEmail.Text.Trim().Length == 0 || !Guid.TryParse(this.tboxUserCode.Text.Trim(), out registrationId))
+            if (email.Length == 0 || !Guid.TryParse(this.tboxUserCode.Text.Trim(), out registrationId))
             {
                 this.tboxMessage.Text = "Enter your email and a valid registration code";
             }
@@ -54,7 +55,7 @@ namespace Lyrpack2010
             {
                 this.tboxMessage.Text = "No internet connection, unable to register";
             }
-            else if (RegisterMethods.Register(this.tboxUserEmail.Text.Trim(), registrationId) == true)
+            else if (RegisterMethods.Register(email, registrationId) == true)
             {
                 this.OpenMainWindow();
             }
