@@ -15,9 +15,14 @@ folder="$USERPROFILE/AppData/Local/Lyrpack"
 mkdir -p "$folder/players"
 [ -e "$USERPROFILE\\AppData\\Local\\Lyrpack\\" ] || ln -s "$folder" "$USERPROFILE\\AppData\\Local\\Lyrpack\\"
 
+# The id of the player process that this script started, when it still runs.
+pidfile="$folder/players/$player.pid"
+running() { [ -f "$pidfile" ] && kill -0 "$(cat "$pidfile")" 2> /dev/null; }
+
 if [ "${2:-}" = stop ]; then
-  pkill -x "$player" || true
-  for _ in 1 2 3 4 5 6 7 8 9 10; do pgrep -x "$player" > /dev/null || break; sleep 0.2; done
+  if running; then kill "$(cat "$pidfile")" || true; fi
+  for _ in 1 2 3 4 5 6 7 8 9 10; do running || break; sleep 0.2; done
+  rm -f "$pidfile"
   exit 0
 fi
 
@@ -31,7 +36,8 @@ esac
 printf "$format" "$2" "$3" "${4:-}" > "$folder/players/$file"
 mv "$folder/players/$file" "$folder/$file"
 
-if ! pgrep -x "$player" > /dev/null; then
+if ! running; then
   cp "$(command -v sleep)" "$folder/players/$player"
   nohup "$folder/players/$player" infinity > /dev/null 2>&1 &
+  echo $! > "$pidfile"
 fi
