@@ -57,6 +57,7 @@ namespace Lyrpack2010.Architecture.LyricsLocating
 			if (propLocatorThread != null && propLocatorThread.IsAlive)
 			{
 				propLocatorThread.Abort();
+				IsSearching = false;
 				propLyricsCache.Clear();
 				RaiseLyricsSearchAbortedEvent();
 			}
