@@ -68,6 +68,7 @@ namespace Lyrpack2010.Tests
                 locator.StartLocating(SavedSong());
                 Assert.True(inFound.Wait(10000));
                 locator.StopLocating();
+                Assert.False(locator.IsSearching);
                 release.Set();
 
                 Assert.True(aborted.Wait(10000));
@@ -94,12 +95,12 @@ namespace Lyrpack2010.Tests
         }
 
         [Fact]
-        public void LocatorCollectionLoadsLocalFirstThenThePlugIns()
+        public void LocatorCollectionLoadsThePlugInsWithLocalLast()
         {
             using (var locators = new LyricsLocatorCollection())
             {
                 Assert.Equal(
-                    new[] { "Local Lyrics", "Absolute Lyrics", "AZ Lyrics Universe", "Lyrics007" },
+                    new[] { "Absolute Lyrics", "AZ Lyrics Universe", "Lyrics007", "Local Lyrics" },
                     locators.Select(locator => locator.Provider));
                 Assert.Equal("AZLyricsLocator", locators["AZ Lyrics Universe"].GetType().Name);
                 Assert.Null(locators["Unknown"]);

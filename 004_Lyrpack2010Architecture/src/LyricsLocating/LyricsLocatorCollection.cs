@@ -45,6 +45,10 @@ namespace Lyrpack2010.Architecture.LyricsLocating
 			{
 				return 1;
 			}
+			else if (b == typeof(LocalLocator))
+			{
+				return -1;
+			}
 			else
 			{
 				return 0;
