@@ -37,6 +37,10 @@ namespace Lyrpack2010.Architecture
 			catch
 			{
 			}
+			finally
+			{
+				p.Dispose();
+			}
 			
 			return false;
 		}
@@ -56,6 +60,10 @@ namespace Lyrpack2010.Architecture
 			}
 			catch
 			{
+			}
+			finally
+			{
+				p.Dispose();
 			}
 
 			return false;
