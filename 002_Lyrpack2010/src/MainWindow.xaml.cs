@@ -198,8 +198,8 @@ namespace Lyrpack2010
                 }
                 else
                 {
-                    // An existing provider menu comes back emptied, so each batch replaces that
-                    // provider's earlier entries.
+                    // Each batch holds all of that provider's results so far; the ones already
+                    // listed in its menu are skipped by CreateLyricsMenuItem.
                     var providerMenu =
                         this.FindLyricsProviderMenuItem(item.Provider);
 
@@ -300,8 +300,6 @@ namespace Lyrpack2010
             {
                 if (item.Header.ToString() == provider)
                 {
-                    // Emptied here so the caller can refill it with the newest results.
-                    item.Items.Clear();
                     return item;
                 }
             }
