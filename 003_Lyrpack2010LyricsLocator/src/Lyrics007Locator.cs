@@ -147,7 +147,7 @@ namespace Lyrpack2010.LyricsLocator
         private static string BuildUrlRequestString(MediaItem media)
         {
             // Example: http://www.lyrics007.com/Bomfunk%20Mc%27s/Freestyler%20Lyrics.html
-            var url = string.Format(CultureInfo.InvariantCulture, "{0}/{1} {2}/{3} {2}.{4}", PROVIDERURL, media.Author, LYRICS, media.Title, HTML);
+            var url = string.Format(CultureInfo.InvariantCulture, "{0}/{1} {2}/{3} {2}.{4}", PROVIDERURL, EscapeName(media.Author), LYRICS, EscapeName(media.Title), HTML);
             // Apostrophes, brackets and question marks are dropped from the whole address, so
             // "Mc's" becomes "Mcs" before the request.
             url = url.Replace("'", string.Empty);
@@ -157,6 +157,15 @@ namespace Lyrpack2010.LyricsLocator
 
             url = url.Replace("?", string.Empty);
             return url;
+        }
+
+        /// <summary>
+        /// Escapes the characters that would end or split a name in the address, so that "AC/DC"
+        /// or "#9 Dream" reach the site whole.
+        /// </summary>
+        private static string EscapeName(string name)
+        {
+            return name.Replace("%", "%25").Replace("#", "%23").Replace("&", "%26").Replace("/", "%2F");
         }
 
         /// <summary>
