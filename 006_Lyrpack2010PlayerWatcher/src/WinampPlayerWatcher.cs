@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Security.Permissions;
+using System.Threading;
 using Lyrpack2010.Architecture.PlayerWatching;
 
 namespace Lyrpack2010.Player.Watcher
@@ -8,6 +9,7 @@ namespace Lyrpack2010.Player.Watcher
 	public class WinampPlayerWatcher : PlayerWatcherBase
 	{
 		private readonly FileSystemWatcher propWatcher = new FileSystemWatcher();
+		private volatile bool propIsWatching;
 
 		[SecurityPermission(SecurityAction.LinkDemand, Flags = SecurityPermissionFlag.UnmanagedCode)]
 		public WinampPlayerWatcher()
@@ -30,12 +32,14 @@ namespace Lyrpack2010.Player.Watcher
 		[SecurityPermission(SecurityAction.LinkDemand, Flags = SecurityPermissionFlag.UnmanagedCode)]
 		public override void StartWatcher()
 		{
+			propIsWatching = true;
 			propWatcher.EnableRaisingEvents = true;
 		}
 
 		[SecurityPermission(SecurityAction.LinkDemand, Flags = SecurityPermissionFlag.UnmanagedCode)]
 		public override void StopWatcher()
 		{
+			propIsWatching = false;
 			propWatcher.EnableRaisingEvents = false;
 		}
 
@@ -86,14 +90,21 @@ namespace Lyrpack2010.Player.Watcher
 		{
 			// Raising is turned off while probing, so the watcher's own read does not raise more
 			// Changed events and one write leads to one notification. It is turned back on
-			// afterwards even when no item was found.
+			// afterwards even when no item was found or the probe failed, unless the watcher was
+			// stopped meanwhile.
 			propWatcher.EnableRaisingEvents = false;
-			PlayerItem pItem = ProbeWatcher();
-			if (pItem != null && MediaChanged != null)
+			try
 			{
-				MediaChanged(this, pItem);
+				PlayerItem pItem = ProbeWatcher();
+				if (pItem != null && MediaChanged != null)
+				{
+					MediaChanged(this, pItem);
+				}
 			}
-			propWatcher.EnableRaisingEvents = true;
+			finally
+			{
+				propWatcher.EnableRaisingEvents = propIsWatching;
+			}
 		}
 
 		private string[] ReadWatchedFileIntoStrings()
@@ -103,11 +114,13 @@ namespace Lyrpack2010.Player.Watcher
 			if (File.Exists(fullInfoFile))
 			{
 				bool success = false;
+				int attempts = 0;
 				do
 				{
 					// An IOException, such as a sharing violation while the plug-in is still
-					// writing, makes the loop retry right away with no delay or limit. Any other
-					// exception ends the loop and leaves tagFile empty.
+					// writing, makes the loop retry after a short wait, up to READ_ATTEMPTS times
+					// and only while the file is there. Giving up, or any other exception, ends
+					// the loop and leaves tagFile empty.
 					try
 					{
 						using (FileStream fs = new FileStream(fullInfoFile, FileMode.Open, FileAccess.Read, FileShare.Read))
@@ -117,7 +130,11 @@ namespace Lyrpack2010.Player.Watcher
 						}
 						success = true;
 					}
-					catch (IOException) { continue; }
+					catch (IOException)
+					{
+						if (++attempts == READ_ATTEMPTS || !File.Exists(fullInfoFile)) { break; }
+						Thread.Sleep(READ_RETRY_DELAY);
+					}
 					catch { break; }
 				}
 				while (success == false);
@@ -163,6 +180,8 @@ namespace Lyrpack2010.Player.Watcher
 		#region const
 
 		const string FILE = "WinampPlugIn.dat";
+		const int READ_ATTEMPTS = 10;
+		const int READ_RETRY_DELAY = 50;
 		const string PATH = @"%USERPROFILE%\AppData\Local\Lyrpack\";
 
 		const string TAG_TYPE = "FileType";

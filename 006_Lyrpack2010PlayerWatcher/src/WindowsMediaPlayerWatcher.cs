@@ -2,12 +2,15 @@ using System;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Security.Permissions;
+using System.Threading;
 using Lyrpack2010.Architecture.PlayerWatching;
 
 namespace Lyrpack2010.Player.Watcher {
   public class WindowsMediaPlayerWatcher : PlayerWatcherBase {
 		private const string FILE = @"WindowsMediaPlayerPlugIn.dat";
 		private const string PATH = @"%USERPROFILE%\AppData\Local\Lyrpack\";
+		private const int READ_ATTEMPTS = 10;
+		private const int READ_RETRY_DELAY = 50;
     #region Tags
 		private const string TAG_TYPE = "FileType";
 		private const string TAG_AUTHOR = "Author";
@@ -17,6 +20,7 @@ namespace Lyrpack2010.Player.Watcher {
     #endregion
 
 		private readonly FileSystemWatcher propWatcher = new FileSystemWatcher();
+		private volatile bool propIsWatching;
 
     #region Eventhandling
     private Action<PlayerWatcherBase, PlayerItem> MediaChangedEvent;
@@ -60,11 +64,13 @@ namespace Lyrpack2010.Player.Watcher {
     #region Methods
     [SecurityPermission(SecurityAction.LinkDemand, Flags = SecurityPermissionFlag.UnmanagedCode)]
     public override void StartWatcher() {
+			propIsWatching = true;
 			propWatcher.EnableRaisingEvents = true;
 		}
 
     [SecurityPermission(SecurityAction.LinkDemand, Flags = SecurityPermissionFlag.UnmanagedCode)]
     public override void StopWatcher() {
+			propIsWatching = false;
 			propWatcher.EnableRaisingEvents = false;
 		}
 
@@ -106,13 +112,17 @@ namespace Lyrpack2010.Player.Watcher {
     #region FileWatchingEvents
     private void WatchedFileChanged(Object sender, FileSystemEventArgs e) {
       // Raising is switched off while probing so the reads of the file do not overlap with further
-      // change events; it is switched back on afterwards, even when nothing was reported.
+      // change events; it is switched back on afterwards, even when nothing was reported or the
+      // probe failed, unless the watcher was stopped meanwhile.
       this.propWatcher.EnableRaisingEvents = false;
-      var result = this.ProbeWatcher();
-      if (result != null && this.MediaChangedEvent != null) {
-        this.MediaChangedEvent(this, result);
+      try {
+        var result = this.ProbeWatcher();
+        if (result != null && this.MediaChangedEvent != null) {
+          this.MediaChangedEvent(this, result);
+        }
+      } finally {
+        this.propWatcher.EnableRaisingEvents = this.propIsWatching;
       }
-      this.propWatcher.EnableRaisingEvents = true;
 		}
     #endregion
 
@@ -121,9 +131,11 @@ namespace Lyrpack2010.Player.Watcher {
 			String allTxt = String.Empty;
 			if (File.Exists(Environment.ExpandEnvironmentVariables(PATH) + FILE)) {
 				Boolean fileRead = false;
+				Int32 attempts = 0;
 				// An IOException, typically while the plug-in still holds the file open for
-				// writing, retries at once with no delay or limit; any other exception ends the
-				// loop and leaves the text empty.
+				// writing, retries after a short wait, up to READ_ATTEMPTS times and only while
+				// the file is there; giving up, or any other exception, ends the loop and leaves
+				// the text empty.
 				while (fileRead == false) {
 					try {
 						using (FileStream fileStream = new FileStream(
@@ -137,7 +149,11 @@ namespace Lyrpack2010.Player.Watcher {
 						fileRead = true;
 					}
 					catch (IOException) {
-						// retry
+						if (++attempts == READ_ATTEMPTS || !File.Exists(Environment.ExpandEnvironmentVariables(PATH) + FILE)) {
+							fileRead = true;
+						} else {
+							Thread.Sleep(READ_RETRY_DELAY);
+						}
 					}
 					catch {
 						fileRead = true;

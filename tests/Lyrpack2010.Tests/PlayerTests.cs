@@ -5,6 +5,7 @@ namespace Lyrpack2010.Tests
     using System.Diagnostics;
     using System.IO;
     using System.Linq;
+    using System.Threading.Tasks;
     using Lyrpack2010.Architecture.PlayerWatching;
     using Lyrpack2010.Player.Watcher;
     using Xunit;
@@ -128,6 +129,26 @@ namespace Lyrpack2010.Tests
             MediaItem windowsMediaPlayer = new WindowsMediaPlayerWatcher().ProbeWatcher().CurrentItem;
             Assert.Equal("Author", windowsMediaPlayer.Author);
             Assert.Equal("Intro: Part 1", windowsMediaPlayer.Title);
+        }
+
+        [Fact]
+        public void AProbeGivesUpOnAFileThePlayerKeepsLocked()
+        {
+            Player("winamp", "Artist F", "Song Seven");
+            Player("wmplayer", "Artist F", "Song Seven");
+
+            foreach (PlayerWatcherBase watcher in new PlayerWatcherBase[] { new WinampPlayerWatcher(), new WindowsMediaPlayerWatcher() })
+            {
+                string file = Path.Combine(this.lyrpackFolder, watcher is WinampPlayerWatcher ? "WinampPlugIn.dat" : "WindowsMediaPlayerPlugIn.dat");
+                using (new FileStream(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+                {
+                    Task<PlayerItem> probe = Task.Run(() => watcher.ProbeWatcher());
+                    Assert.True(probe.Wait(5000), watcher.PlayerName);
+                    Assert.Null(probe.Result.CurrentItem.Title);
+                }
+
+                Assert.Equal("Song Seven", watcher.ProbeWatcher().CurrentItem.Title);
+            }
         }
     }
 }
