@@ -3,6 +3,7 @@ namespace Lyrpack2010.Player.Watcher
   using System;
   using System.Diagnostics;
   using System.Linq;
+  using System.Runtime.InteropServices;
 
   using iTunesLib;
 
@@ -50,11 +51,14 @@ namespace Lyrpack2010.Player.Watcher
     {
       if (this.IsPlayerRunning())
       {
-        // The COM application object is created once, only after the player is found running, and
-        // reused by later probes.
-        if (propITunesApp == null)
+        // The COM application object is created only after the player is found running, and
+        // reused by later probes while that run of the player lasts; a player closed and started
+        // again gets a new one.
+        if (propITunesApp == null || propITunesInstance == null || propITunesInstance.HasExited)
         {
+          propITunesInstance = Process.GetProcessesByName(this.PlayerProcessName).FirstOrDefault();
           propITunesApp = new iTunesAppClass();
+          propITunesApp.OnPlayerPlayEvent += this.OnPlayerPlayEvent;
         }
 
         // CurrentTrack is null when nothing is loaded; the probe then falls through and returns
@@ -100,6 +104,9 @@ namespace Lyrpack2010.Player.Watcher
       {
         if (propITunesInstance != null)
         { propITunesInstance.Dispose(); }
+
+        if (propITunesApp != null && Marshal.IsComObject(propITunesApp))
+        { Marshal.ReleaseComObject(propITunesApp); }
 
         // Take yourself off the Finalization queue to prevent finalization code for this object from executing a second time.
         GC.SuppressFinalize(this);

@@ -150,5 +150,21 @@ namespace Lyrpack2010.Tests
                 Assert.Equal("Song Seven", watcher.ProbeWatcher().CurrentItem.Title);
             }
         }
+
+        [Fact]
+        public void ITunesIsFollowedThroughItsPlayEventAndAcrossARestart()
+        {
+            var watcher = new ITunesPlayerWatcher();
+            Player("iTunes", "Artist G", "Song Eight");
+            Assert.Equal("Song Eight", watcher.ProbeWatcher().CurrentItem.Title);
+
+            watcher.MediaChanged += (player, item) => this.reports.Add(item.CurrentItem.Title);
+            Player("iTunes", "Artist G", "Song Nine");
+            Assert.Equal("Song Nine", this.NextReport());
+
+            Player("iTunes", "stop");
+            Player("iTunes", "Artist G", "Song Ten");
+            Assert.Equal("Song Ten", watcher.ProbeWatcher().CurrentItem.Title);
+        }
     }
 }
