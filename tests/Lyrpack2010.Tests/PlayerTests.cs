@@ -5,7 +5,7 @@ namespace Lyrpack2010.Tests
     using System.Diagnostics;
     using System.IO;
     using System.Linq;
-    using System.Threading.Tasks;
+    using System.Threading;
     using Lyrpack2010.Architecture.PlayerWatching;
     using Lyrpack2010.Player.Watcher;
     using Xunit;
@@ -142,9 +142,11 @@ namespace Lyrpack2010.Tests
                 string file = Path.Combine(this.lyrpackFolder, watcher is WinampPlayerWatcher ? "WinampPlugIn.dat" : "WindowsMediaPlayerPlugIn.dat");
                 using (new FileStream(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
                 {
-                    Task<PlayerItem> probe = Task.Run(() => watcher.ProbeWatcher());
-                    Assert.True(probe.Wait(5000), watcher.PlayerName);
-                    Assert.Null(probe.Result.CurrentItem.Title);
+                    PlayerItem probed = null;
+                    var probe = new Thread(() => probed = watcher.ProbeWatcher());
+                    probe.Start();
+                    Assert.True(probe.Join(5000), watcher.PlayerName);
+                    Assert.Null(probed.CurrentItem.Title);
                 }
 
                 Assert.Equal("Song Seven", watcher.ProbeWatcher().CurrentItem.Title);
