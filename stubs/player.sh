@@ -40,4 +40,6 @@ if ! running; then
   cp "$(command -v sleep)" "$folder/players/$player"
   nohup "$folder/players/$player" infinity > /dev/null 2>&1 &
   echo $! > "$pidfile"
+  # Returns once the process runs under the player's name, not while it is still the forked shell.
+  for _ in $(seq 50); do [ "$(cat "/proc/$!/comm" 2> /dev/null)" = "$player" ] && break; sleep 0.1; done
 fi
