@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Controls;
-using System.Collections.Generic;
-using System.Collections.Generic;
 
 namespace Lyrpack2010
 {
@@ -356,7 +353,6 @@ namespace Lyrpack2010
         private void
         OpenLyricsEditor(LyricsItem item)
         {
-            var clonedLyrics = true;
             PlayerItem playerItem = null;
             LyricsItem lyricsItem = null;
 
@@ -390,13 +386,10 @@ namespace Lyrpack2010
             // Update the current lyrics if the user pressed okay on the editor
             if (result.HasValue && result.Value)
             {
-                if (clonedLyrics)
-                {
-                    // On confirm the edited clones become the current player and lyrics items.
-                    CurrentPlayerItem = playerItem;
-                    CurrentLyricsItem = lyricsItem;
-                    this.ShowLyrics();
-                }
+                // On confirm the edited clones become the current player and lyrics items.
+                CurrentPlayerItem = playerItem;
+                CurrentLyricsItem = lyricsItem;
+                this.ShowLyrics();
             }
         }
 
@@ -406,9 +399,9 @@ namespace Lyrpack2010
             // The sub-item's parent must be a provider menu, whose header is the provider name.
             var providerMenu = menuItem.Parent as MenuItem;
             var provider = providerMenu.Header.ToString();
-            var title = menuItem.Header.ToString();
+            var lyrics = menuItem.Header.ToString();
 
-            return this.LyricsLocator.LyricsCache.Find(provider, title);
+            return this.LyricsLocator.LyricsCache.Find(provider, lyrics);
         }
 
         /// <summary>
