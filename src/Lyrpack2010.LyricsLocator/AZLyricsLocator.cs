@@ -52,7 +52,7 @@ namespace Lyrpack2010.LyricsLocator
     {
       var results = new List<LyricsItem>();
 
-      if (((object)media != null) && (media.Title != null) && (media.Author != null))
+      if ((media != null) && (media.Title != null) && (media.Author != null))
       {
         try
         {
