@@ -51,8 +51,8 @@ namespace Lyrpack2010.Player.Watcher
 			if (IsPlayerRunning())
 			{
 				PlayerItem item = new PlayerItem();
-				string[] aStrings = ReadWatchedFileIntoStrings();
-				item.CurrentItem = GetMediaDataFromStrings(aStrings);
+				string[] lines = ReadWatchedFileIntoStrings();
+				item.CurrentItem = GetMediaDataFromStrings(lines);
 				// The acquisition time is the file's last write time, not the time it was read.
 				item.AcquisitionTime = File.GetLastWriteTime(Environment.ExpandEnvironmentVariables(PATH) + FILE);
 				return item;
@@ -147,9 +147,7 @@ namespace Lyrpack2010.Player.Watcher
 
 		private MediaItem GetMediaDataFromStrings(string[] strings)
 		{
-			MediaItem itemData = null;
-
-			itemData = new MediaItem();
+			MediaItem itemData = new MediaItem();
 
 			foreach (string sLine in strings)
 			{

@@ -81,8 +81,8 @@ namespace Lyrpack2010.Player.Watcher {
 			if (IsPlayerRunning()) {
 				PlayerItem result = new PlayerItem();
 				
-				String[] files = ReadWatchedFileIntoStrings();
-				result.CurrentItem = GetMediaDataFromStrings(files);
+				String[] lines = ReadWatchedFileIntoStrings();
+				result.CurrentItem = GetMediaDataFromStrings(lines);
 				// The acquisition time is the file's last write time, not the time it was read.
 				result.AcquisitionTime = File.GetLastWriteTime(
 					Environment.ExpandEnvironmentVariables(PATH) + FILE);
@@ -163,13 +163,11 @@ namespace Lyrpack2010.Player.Watcher {
 
 			// A missing or unreadable file gives an empty array, which yields a MediaItem with no
 			// fields set.
-			String[] resultstrings = allTxt.Split(new String[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
-			return resultstrings;
+			return allTxt.Split(new String[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
 		}
 
     private static MediaItem GetMediaDataFromStrings(String[] strings) {
-			MediaItem result = null;
-			result = new MediaItem();
+			MediaItem result = new MediaItem();
 
 			// Tags are matched by ordinal prefix, and a later line with the same tag overwrites an
 			// earlier one.
